@@ -38,7 +38,7 @@ Scene.Load();
 
 void Show(string when)
 {
-    Console.WriteLine($"{when}:\n  dialog \"{dialog.StoryText}\" shown by {dialog.SpeakingCharacter?.NameText}{(dialog.WaitingForClick ? ", waiting for the click" : "")}; flowchart at {flowchart.ActiveCommand?.GetType().Name ?? "no command"}");
+    Console.WriteLine($"{when}:\n  dialog \"{dialog.StoryText}\" shown by {dialog.SpeakingCharacter?.NameText}{(dialog.WaitingForClick ? ", waiting for the click" : "")}; {(flowchart.ActiveCommand == null ? "the flowchart has ended" : "the flowchart is at " + flowchart.ActiveCommand.GetType().Name)}");
     Console.WriteLine($"  Ann: x scale {ann.transform.localScale.x}, triggers [{string.Join(", ", annAnimator.Triggers)}]");
     Console.WriteLine($"  Ben: x scale {ben.transform.localScale.x}, triggers [{string.Join(", ", benAnimator.Triggers)}]");
 }
