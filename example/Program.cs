@@ -53,9 +53,13 @@ Show("Two seconds of game time pass");
 Console.WriteLine("Sorting layers:");
 foreach (var character in new[] { ann, ben })
 {
-    foreach (var gameObject in character.Descendants().Prepend(character).Where(gameObject => gameObject.GetComponent<SpriteRenderer>() != null))
+    foreach (var gameObject in character.Descendants().Prepend(character))
     {
-        Console.WriteLine($"  {character.name} > {gameObject.name}: {gameObject.GetComponent<SpriteRenderer>().sortingLayerName}");
+        var sprite = gameObject.GetComponent<SpriteRenderer>();
+        if (sprite != null)
+        {
+            Console.WriteLine($"  {character.name} > {gameObject.name}: {sprite.sortingLayerName}");
+        }
     }
 }
 
