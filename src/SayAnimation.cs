@@ -367,9 +367,9 @@ public class SayAnimation : Command, ILocalizable
 
 
         // The x scale is negated rather than set, so each run with isFlipped on mirrors the
-        // character again: two such runs put it back the way it was. This step needs a character
-        // to be set.
-        if (isFlipped == true)
+        // character again: two such runs put it back the way it was. With no character there is
+        // nothing to flip.
+        if (isFlipped == true && character != null)
         {
             character.gameObject.transform.localScale = new Vector3(-character.gameObject.transform.localScale.x, character.gameObject.transform.localScale.y, character.gameObject.transform.localScale.z);
         }

@@ -252,8 +252,8 @@ public class SetAnimationCommand : Command
         }
 
         // This flip happens at once, not after the delay. It negates the current x scale, so
-        // repeated flips toggle the mirroring, and it needs a character to be set.
-        if (isFlipped == true)
+        // repeated flips toggle the mirroring. With no character there is nothing to flip.
+        if (isFlipped == true && character != null)
         {
             character.gameObject.transform.localScale = new Vector3(-character.gameObject.transform.localScale.x, character.gameObject.transform.localScale.y, character.gameObject.transform.localScale.z);
         }

@@ -92,7 +92,9 @@ public class SayAnimationTests
     public void TheMouthThenTheBodyTriggerFireAndFlipNegatesTheXScale()
     {
         Say(("character", ann), ("isFlipped", true), ("primaryAnimation", SayAnimation.PrimaryAnimTypes.MouthAnger),
-            ("secondaryAnimation", SayAnimation.SecondaryAnimTypes.FearWorry));
+            ("secondaryAnimation", SayAnimation.SecondaryAnimTypes.FearWorry), ("waitForClick", false));
+        // A narrator line: flipped, with no character.
+        Say(("isFlipped", true));
         Scene.Load();
 
         flowchart.Execute();
