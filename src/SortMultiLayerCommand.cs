@@ -1,5 +1,6 @@
 using UnityEngine;
 using Fungus;
+using Unity.Linq;
 
 [UnityEngine.AddComponentMenu("")]
 [CommandInfo("RALVENIX", "SortMultiLayer", "Sorts Multiple Objects in single layer.")]
@@ -65,7 +66,7 @@ public class SortMultiLayerCommand : Command
         {
             // This only walks the descendants, so a SpriteRenderer on the character object itself
             // keeps its layer.
-            foreach (var gameObject in Unity.Linq.GameObjectExtensions.Descendants(character.gameObject)) // without argument this enumerates all children
+            foreach (var gameObject in character.gameObject.Descendants()) // without argument this enumerates all children
             {
                 // Children with no SpriteRenderer are skipped, and empty character fields are
                 // skipped too, so any subset of the six can be set.
@@ -77,7 +78,7 @@ public class SortMultiLayerCommand : Command
         }
         if (character2 != null)
         {
-            foreach (var gameObject in Unity.Linq.GameObjectExtensions.Descendants(character2.gameObject)) // without argument this enumerates all children
+            foreach (var gameObject in character2.gameObject.Descendants()) // without argument this enumerates all children
             {
                 if (gameObject.GetComponent<SpriteRenderer>() != null)
                 {
@@ -87,7 +88,7 @@ public class SortMultiLayerCommand : Command
         }
         if (character3 != null)
         {
-            foreach (var gameObject in Unity.Linq.GameObjectExtensions.Descendants(character3.gameObject)) // without argument this enumerates all children
+            foreach (var gameObject in character3.gameObject.Descendants()) // without argument this enumerates all children
             {
                 if (gameObject.GetComponent<SpriteRenderer>() != null)
                 {
@@ -97,7 +98,7 @@ public class SortMultiLayerCommand : Command
         }
         if (character4 != null)
         {
-            foreach (var gameObject in Unity.Linq.GameObjectExtensions.Descendants(character4.gameObject)) // without argument this enumerates all children
+            foreach (var gameObject in character4.gameObject.Descendants()) // without argument this enumerates all children
             {
                 if (gameObject.GetComponent<SpriteRenderer>() != null)
                 {
@@ -107,7 +108,7 @@ public class SortMultiLayerCommand : Command
         }
         if (character5 != null)
         {
-            foreach (var gameObject in Unity.Linq.GameObjectExtensions.Descendants(character5.gameObject)) // without argument this enumerates all children
+            foreach (var gameObject in character5.gameObject.Descendants()) // without argument this enumerates all children
             {
                 if (gameObject.GetComponent<SpriteRenderer>() != null)
                 {
@@ -117,7 +118,7 @@ public class SortMultiLayerCommand : Command
         }
         if (character6 != null)
         {
-            foreach (var gameObject in Unity.Linq.GameObjectExtensions.Descendants(character6.gameObject)) // without argument this enumerates all children
+            foreach (var gameObject in character6.gameObject.Descendants()) // without argument this enumerates all children
             {
                 if (gameObject.GetComponent<SpriteRenderer>() != null)
                 {
